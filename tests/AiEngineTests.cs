@@ -6,8 +6,15 @@ using Xunit;
 public class AiEngineTests : Frame
 {
 	private readonly C_aiEngine aiEngine = new C_aiEngine();
-	private readonly C_carEngine.EngineAttr player = car();
-	private readonly C_carEngine.EngineAttr ai = car();
+	private readonly C_carEngine.EngineAttr player;
+	private readonly C_carEngine.EngineAttr ai;
+
+	// Built after Frame() has set the clock, which the cars' start times read.
+	public AiEngineTests()
+	{
+		player = car();
+		ai = car();
+	}
 
 	// A box 10 to 12 ahead, 1 high, between minX and maxX; the +15 degree ray crosses x = 2.68 there.
 	private static void wall(float minX, float maxX, int layer = 0)

@@ -5,7 +5,13 @@ public class CarEngineTests : Frame
 {
 	private const float g = 9.81f;
 	private readonly C_carEngine carEngine = new C_carEngine();
-	private readonly C_carEngine.EngineAttr engine = car();
+	private readonly C_carEngine.EngineAttr engine;
+
+	// Built after Frame() has set the clock, which the car's start times read.
+	public CarEngineTests()
+	{
+		engine = car();
+	}
 
 	[Fact]
 	public void engineSteer_left_held_a_tenth_of_a_second_gives_minus_half_the_limit()

@@ -133,9 +133,9 @@ public class C_aiEngine {
 		bool rightRoadRayCast_a = false;
 
 		// The downward ray decides flying: a ground hit closer than 0.5 units means grounded. With
-		// no hit, distance is 0 and the car counts as grounded.
+		// no hit, the car counts as flying.
 		bool finalLeftRoadRayCast = Physics.Raycast(startPos,- up,out hitInfo,rigRayLen,layerMask);
-		if(hitInfo.distance < 0.5f) {
+		if(finalLeftRoadRayCast && hitInfo.distance < 0.5f) {
 			isFly = false;
 		} else {
 			isFly = true;
@@ -279,7 +279,7 @@ public class C_aiEngine {
 			carStatus.accStartTime = Time.time;
 			carStatus.accStartSpeed = carStatus.curSpeed;
 		}
-		carStatus.isAcc = isAcc(engine,carStatus.isBrake,carStatus.isBrake,carStatus.isFly);
+		carStatus.isAcc = isAcc(engine,carStatus.isBrake,carStatus.isNitroACC,carStatus.isFly);
 
 		// Each start time is refreshed every frame while its action is off, so Time.time minus the
 		// start time gives how long the action has been held.

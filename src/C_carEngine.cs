@@ -229,7 +229,7 @@ public class C_carEngine
 		brakeForce = brackForce();
 		handBrackForce = handBrakeForce();
 
-		result = downForce + upForce + airryForce + motorPower + nitroAccforce + centripetal + brakeForce + handBrackForce;
+		result = downForce + upForce + airryForce + unityForce + motorPower + nitroAccforce + centripetal + brakeForce + handBrackForce;
 		return result;
 	}
 	//向下压力
@@ -398,7 +398,7 @@ public class C_carEngine
 				if(curSpeed.magnitude >= engine.attr.maxSpeed/3.6) {
 					result = -airryForce + -unityForce;
 					float mag = result.magnitude;
-					result = Mathf.Lerp(mag, 0, engine.attr.maxSpeed / (curSpeed.magnitude)) * curForward;
+					result = Mathf.Lerp(0, mag, engine.attr.maxSpeed/3.6f / (curSpeed.magnitude)) * curForward;
 				}
 			}
 		} else {
@@ -440,7 +440,7 @@ public class C_carEngine
 			result = mass*nitroAcc*curForward;
 
 			//满足一定速度后继续增加氮气会达到最大值
-			if(curSpeed.magnitude >= (engine.attr.maxSpeed + nitroAcc)/3.6) {
+			if(curSpeed.magnitude >= (engine.attr.maxSpeed + getNitroSpeed(gear))/3.6) {
 				result = Vector3.zero;
 			}
 		}

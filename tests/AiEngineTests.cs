@@ -9,11 +9,13 @@ public class AiEngineTests : Frame
 	private readonly C_carEngine.EngineAttr player;
 	private readonly C_carEngine.EngineAttr ai;
 
-	// Built after Frame() has set the clock, which the cars' start times read.
+	// Built after Frame() has set the clock, which the cars' start times read. The road's top is
+	// at the cars' height.
 	public AiEngineTests()
 	{
 		player = car();
 		ai = car();
+		Physics.boxes.Add((new Vector3(-50, -1, -50), new Vector3(50, 0, 50), (int)C_dllDefine.resLayer.__roadlayer));
 	}
 
 	// A box 10 to 12 ahead, 1 high, between minX and maxX; the +15 degree ray crosses x = 2.68 there.
@@ -54,13 +56,15 @@ public class AiEngineTests : Frame
 		Assert.Equal(isRight, aiEngine.aiInput.isRight);
 	}
 
-	// The ray down starts 0.2 above the car: ground closer than 0.5 is grounded, 0.5 to 5 is flying.
+	// The ray down starts 0.2 above the car and is 5 long: ground closer than 0.5 is grounded,
+	// farther or out of its reach is flying.
 	[Theory]
-	[InlineData(-0.2f, false)]
-	[InlineData(-0.4f, true)]
-	public void updateAiEngineStatus_flies_with_no_ground_close_below(float groundY, bool isFly)
+	[InlineData(0, false)]
+	[InlineData(0.4f, true)]
+	[InlineData(10, true)]
+	public void updateAiEngineStatus_flies_with_no_ground_close_below(float height, bool isFly)
 	{
-		Physics.boxes.Add((new Vector3(-50, groundY - 1, -50), new Vector3(50, groundY, 50), (int)C_dllDefine.resLayer.__roadlayer));
+		ai.status.curPositon = new Vector3(0, height, 0);
 		aiEngine.updateAiEngineStatus(ai);
 		Assert.Equal(isFly, aiEngine.aiInput.isFly);
 	}

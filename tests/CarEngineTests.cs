@@ -47,19 +47,20 @@ public class CarEngineTests : Frame
 	}
 
 	[Fact]
-	public void engineForce_at_rest_gives_thrust_and_friction_along_forward()
+	public void engineForce_at_rest_gives_mass_times_acceleration_along_forward()
 	{
 		Vector3 force = carEngine.engineForce(engine);
-		Assert.Equal(1200*5 + 1200*g*0.015f, force.z, 0.01f);
+		Assert.Equal(1200*5, force.z, 0.01f);
 		Assert.Equal(0, force.x);
 		Assert.Equal(0, force.y);
 	}
 
-	// Thrust's 1 m/s correction and speed cap: the sum is drag + thrust.
+	// Thrust's 1 m/s correction and speed cap: the sum is drag + friction + thrust.
 	[Theory]
-	[InlineData(0, 2, (1200*5 + 1200*g*0.015f*1.1f)*1.1f)]				//behind the ideal gain: friction and thrust +10%
-	[InlineData(20, 2, -160 + (1200*5 + 160 + 1200*g*0.015f*0.8f)*0.9f)]	//ahead of it: friction -20%, thrust -10%
-	[InlineData(50, 0, -1000)]											//at the cap only drag is left
+	[InlineData(0, 2, (1200*5 + 1200*g*0.015f*1.1f)*1.1f - 1200*g*0.015f*1.1f)]				//behind the ideal gain: friction and thrust +10%
+	[InlineData(20, 2, -160 + (1200*5 + 160 + 1200*g*0.015f*0.8f)*0.9f - 1200*g*0.015f*0.8f)]	//ahead of it: friction -20%, thrust -10%
+	[InlineData(50, 0, 0)]												//at the cap thrust holds speed
+	[InlineData(100, 0, -(4000 + 1200*g*0.015f*0.8f)/2)]				//at twice the cap thrust is halved
 	public void engineForce_thrust_correction_and_cap(float speed, float sinceAccStart, float expected)
 	{
 		engine.status.curSpeed = new Vector3(0, 0, speed);
@@ -67,12 +68,15 @@ public class CarEngineTests : Frame
 		Assert.Equal(expected, carEngine.engineForce(engine).z, 0.01f);
 	}
 
+	// Nitro's cap is 180 + 40 km/h in gear 2, so at 55 m/s its thrust is still whole.
 	[Fact]
-	public void engineForce_nitro_adds_its_gear_thrust()
+	public void engineForce_nitro_adds_its_gear_thrust_below_its_cap()
 	{
 		engine.status.isNitroACC = true;
 		engine.status.nitroGear = C_carEngine.CarStatus.NitroGear.gear2;
-		Assert.Equal(1200*5 + 1200*g*0.015f + 1200*(40/3.6f)/3, carEngine.engineForce(engine).z, 0.01f);
+		engine.status.curSpeed = new Vector3(0, 0, 55);
+		engine.status.accStartSpeed = engine.status.curSpeed;
+		Assert.Equal(1200*5 + 1200*(40/3.6f)/3, carEngine.engineForce(engine).z, 0.01f);
 	}
 
 	[Fact]
@@ -89,10 +93,10 @@ public class CarEngineTests : Frame
 	// Reversing at 5 m/s: drag is 25 * 0.4 = 10 along forward; with speed and start speed equal
 	// friction is m*g*0.015 uncorrected. Brakes work only for z velocity in (-12.857142, 0).
 	[Theory]
-	[InlineData(true, false, -5, 10 - (1200*5 + 1200*g*0.015f + 10))]
-	[InlineData(false, true, -5, 10 - (1200*5 + 1200*g*0.015f + 10))]
-	[InlineData(true, true, -13, 169*0.4f)]
-	[InlineData(true, true, 5, -10)]
+	[InlineData(true, false, -5, -1200*5)]
+	[InlineData(false, true, -5, -1200*5)]
+	[InlineData(true, true, -13, 169*0.4f + 1200*g*0.015f)]
+	[InlineData(true, true, 5, -10 - 1200*g*0.015f)]
 	public void engineForce_brakes_work_in_their_band(bool isBrake, bool isHandBrake, float speed, float expected)
 	{
 		engine.status.isBrake = isBrake;

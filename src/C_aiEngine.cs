@@ -77,7 +77,6 @@ public class C_aiEngine {
 		float leftDistanceAdj = 0;          //向左偏移，1m 为单位
 
 		float fwdRayLen = range.forward;	//前方射线长度
-		float rwdRayLen = range.forward;
 		float rigRayLen = range.rightward;	//右方射线长度
 		#endregion
 
@@ -254,10 +253,8 @@ public class C_aiEngine {
 
 	//逻辑功能
 	private C_carEngine.CarStatus updateCarEngineStatus(C_carEngine.EngineAttr coActorEngine) {
-		C_carEngine.EngineAttr engine = coActorEngine;
 		C_carEngine.CarStatus carStatus = coActorEngine.status;
 
-		C_carEngine.CarAttr carAttr = coActorEngine.attr;
 		//更新操作
 		carStatus.isRight = aiInput.isRight;
 		carStatus.isLeft = aiInput.isLeft;
@@ -271,15 +268,13 @@ public class C_aiEngine {
 
 		carStatus.isNitroACC = isNitroAcc(carStatus.curNitroLeft);
 
-		carStatus.isAcc = carStatus.isAcc;
-
 		// While not accelerating, the start time and start speed are refreshed every frame, so an
 		// acceleration phase measures from the frame it begins.
 		if(!carStatus.isAcc) {
 			carStatus.accStartTime = Time.time;
 			carStatus.accStartSpeed = carStatus.curSpeed;
 		}
-		carStatus.isAcc = isAcc(engine,carStatus.isBrake,carStatus.isNitroACC,carStatus.isFly);
+		carStatus.isAcc = isAcc(coActorEngine,carStatus.isBrake,carStatus.isNitroACC,carStatus.isFly);
 
 		// Each start time is refreshed every frame while its action is off, so Time.time minus the
 		// start time gives how long the action has been held.
@@ -314,7 +309,6 @@ public class C_aiEngine {
 
 	//计算油门时的匀加速度运动
 	public bool isAcc(C_carEngine.EngineAttr coActorEngine,bool isBrake,bool isNitro,bool isFly) {
-		C_carEngine.EngineAttr engine = coActorEngine;
 		bool result = true;
 		float nitroSpeed = 0;
 		// The gear is always gear0 here, so the nitro speed added to the cap is 0.
@@ -322,13 +316,13 @@ public class C_aiEngine {
 
 		switch(gear) {
 			case C_carEngine.CarStatus.NitroGear.gear1:
-			nitroSpeed = engine.attr.nitroSpeedGear1;
+			nitroSpeed = coActorEngine.attr.nitroSpeedGear1;
 			break;
 			case C_carEngine.CarStatus.NitroGear.gear2:
-			nitroSpeed = engine.attr.nitroSpeedGear2;
+			nitroSpeed = coActorEngine.attr.nitroSpeedGear2;
 			break;
 			case C_carEngine.CarStatus.NitroGear.gear3:
-			nitroSpeed = engine.attr.nitroSpeedGear3;
+			nitroSpeed = coActorEngine.attr.nitroSpeedGear3;
 			break;
 		}
 
@@ -336,11 +330,11 @@ public class C_aiEngine {
 			result = false;
 		}
 		if(isNitro) {
-			if(engine.status.curSpeed.magnitude > (engine.attr.maxSpeed+nitroSpeed) /3.6) {
+			if(coActorEngine.status.curSpeed.magnitude > (coActorEngine.attr.maxSpeed+nitroSpeed) /3.6) {
 				result = false;
 			}
 		} else {
-			if(engine.status.curSpeed.magnitude > engine.attr.maxSpeed/3.6) {
+			if(coActorEngine.status.curSpeed.magnitude > coActorEngine.attr.maxSpeed/3.6) {
 				result = false;
 			}
 		}

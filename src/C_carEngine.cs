@@ -140,7 +140,6 @@ public class C_carEngine
 		engine = attr;
 
 		float mass = engine.attr.mass;
-		float maxSpeed = engine.attr.maxSpeed/3.6f;
 		float speed = engine.status.curSpeed.magnitude;
 		float slidingFrictionFactor = engine.attr.slidingFrictionFactor;
 		float carTyreGripFactor = engine.attr.carTyreGripFactor;
@@ -155,8 +154,6 @@ public class C_carEngine
 		{
 			forceMag = 1;
 		}
-		float maxAngle_max = forceMag*180f/(Mathf.PI*mass*maxSpeed);
-		maxAngle_max = (maxAngle_max>45f)?45f:maxAngle_max;
 
 		// Higher speed gives a smaller angle. At speed 0 the division gives infinity, which the
 		// clamp turns into 45.
@@ -268,7 +265,6 @@ public class C_carEngine
 	{
 		Vector3 result = Vector3.zero;
 		Vector3 curForward = engine.status.forward;
-		float curSpeed = engine.status.curSpeed.magnitude;
 		float unityFrictionFactor = engine.attr.unityFrictionFactor;
 
 		if(engine.status.curSpeed.z > -0.1f) {
@@ -338,7 +334,6 @@ public class C_carEngine
 		Vector3 result = Vector3.zero;
 		Vector3 curForward = engine.status.forward;
 		Vector3 curSpeed = engine.status.curSpeed;
-		float airReistcanseRatio = engine.attr.airReistcanseRatio;
 		float mass = engine.attr.mass;
 		float accTime = engine.attr.accTime;
 		float acc = engine.attr.maxSpeed/3.6f/accTime;
@@ -346,11 +341,9 @@ public class C_carEngine
 		bool ntFlag = engine.status.isNitroACC || engine.status.isDriftExtroNitro;
 		Vector3 unityForce = unityReistcanseForce();
 		Vector3 airryForce = airReistcanseForce();
-		Vector3 nitroForce = nitroAccForce();
 
 		float accStartTime = engine.status.accStartTime;
 		Vector3 accStartSpeed = engine.status.accStartSpeed;
-		float curTime = Time.time;
 		float errant = 1.0f;
 		C_carEngine.CarStatus.NitroGear gear = engine.status.nitroGear;
 		float nitroSpeed = getNitroSpeed(gear);
@@ -420,7 +413,6 @@ public class C_carEngine
 		Vector3 curSpeed = engine.status.curSpeed;
 		float mass = engine.attr.mass;
 		float nitroAcc = 0.0f;          //氮气加速度
-		float curTime = Time.time;
 		bool isNitro = engine.status.isNitroACC || engine.status.isDriftExtroNitro;
 		// Nitro acceleration is the gear's extra speed in m/s divided by nitroAccTime; gear0 gives
 		// no force.
@@ -450,7 +442,6 @@ public class C_carEngine
 	//获取转弯时的向心力
 	private Vector3 getCurCentripetalForce()
 	{
-		bool[] carStatus = new bool[]{engine.status.isLeft, engine.status.isRight};
 		float mass = engine.attr.mass;
 		float slidingFrictionFactor = engine.attr.slidingFrictionFactor;
 		float carTyreGripFactor = engine.attr.carTyreGripFactor;
@@ -459,11 +450,11 @@ public class C_carEngine
 		float curTurn = Mathf.Abs(engine.status.curTurnAngle);
 		Vector3 result = Vector3.zero;
 		Vector3 speed = engine.status.curSpeed;
-		if(carStatus[0])
+		if(engine.status.isLeft)
 		{		
 			centripetal = -rightward*mass*(-Physics.gravity.y)*slidingFrictionFactor*carTyreGripFactor;
 		}
-		if(carStatus[1])
+		if(engine.status.isRight)
 		{
 			centripetal = rightward*mass*(-Physics.gravity.y)*slidingFrictionFactor*carTyreGripFactor;
 		}

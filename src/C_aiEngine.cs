@@ -58,7 +58,7 @@ public class C_aiEngine {
 		#region temporary variables
 		float leftDist = 10000f;
 		float rightDist = 10000f;
-		int layerMask = -393217;     // 游戏自定义的layer
+		int layerMask = ~((1 << (int)C_dllDefine.resLayer.__carHeadCollider) | (1 << (int)C_dllDefine.resLayer.__carBodyCollider));     // 游戏自定义的layer
 
 		//射线定义， ok stand for object was detected
 		bool midRayOk = false;

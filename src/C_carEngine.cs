@@ -158,7 +158,7 @@ public class C_carEngine
 		// Higher speed gives a smaller angle. At speed 0 the division gives infinity, which the
 		// clamp turns into 45.
 		float maxAngle_cur = forceMag*180f/(Mathf.PI*mass*speed);
-		maxAngle_cur = (maxAngle_cur>maxAngle)?45f:maxAngle_cur;
+		maxAngle_cur = (maxAngle_cur>maxAngle)?maxAngle:maxAngle_cur;
 
 		bool isRight = engine.status.isRight;
 		bool isLeft = engine.status.isLeft;

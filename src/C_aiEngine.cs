@@ -109,7 +109,7 @@ public class C_aiEngine {
 		}
 		#endregion
 
-		bool layaer_left = false;
+		bool layer_left = false;
 		bool layer_right_a = false;
 		bool layer_right_b = false;
 
@@ -133,8 +133,8 @@ public class C_aiEngine {
 
 		// The downward ray decides flying: a ground hit closer than 0.5 units means grounded. With
 		// no hit, the car counts as flying.
-		bool finalLeftRoadRayCast = Physics.Raycast(startPos,- up,out hitInfo,rigRayLen,layerMask);
-		if(finalLeftRoadRayCast && hitInfo.distance < 0.5f) {
+		bool downRoadRayCast = Physics.Raycast(startPos,- up,out hitInfo,rigRayLen,layerMask);
+		if(downRoadRayCast && hitInfo.distance < 0.5f) {
 			isFly = false;
 		} else {
 			isFly = true;
@@ -151,7 +151,7 @@ public class C_aiEngine {
 		}
 
 		if(leftRoadRayCast || leftRoadRayCast_a) {
-			layaer_left = true;
+			layer_left = true;
 		}
 		if(rightRoadRayCast || rightRoadRayCast_a) {
 			layer_right = true;
@@ -172,7 +172,7 @@ public class C_aiEngine {
 		#endregion
 
 		// A hit on the +15 degree ray sets isLeft, and a hit on the -15 degree ray sets isRight.
-		if(layaer_left || layer_right_a || layer_right_b) {
+		if(layer_left || layer_right_a || layer_right_b) {
 			aiInput.isLeft = true;
 		}
 		if(layer_right || layer_left_a || layer_left_b) {

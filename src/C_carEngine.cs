@@ -215,9 +215,9 @@ public class C_carEngine
 
 		downForce = downwardForce();
 		upForce = upwardForce();
-		airryForce = airReistcanseForce();
-		unityForce = unityReistcanseForce();
-		slidingForce = slidingReistcanseForce();
+		airryForce = airResistanceForce();
+		unityForce = unityResistanceForce();
+		slidingForce = slidingResistanceForce();
 
 		motorPower = motorForce();
 		nitroAccforce = nitroAccForce();
@@ -243,7 +243,7 @@ public class C_carEngine
 	}
 
 	//空气阻力
-	private Vector3 airReistcanseForce()
+	private Vector3 airResistanceForce()
 	{
 		Vector3 result = Vector3.zero;
 		Vector3 curForward = engine.status.forward;
@@ -261,7 +261,7 @@ public class C_carEngine
 	}
 
 	//动摩擦
-	private Vector3 unityReistcanseForce()
+	private Vector3 unityResistanceForce()
 	{
 		Vector3 result = Vector3.zero;
 		Vector3 curForward = engine.status.forward;
@@ -278,15 +278,15 @@ public class C_carEngine
 		Vector3 curSpeed_v3 = engine.status.curSpeed;
 		float startTime = engine.status.accStartTime;
 		Vector3 startSpeed = engine.status.accStartSpeed;
-		float errant = 1.0f;
+		float tolerance = 1.0f;
 		float curTime = Time.time - startTime;		
-		float c =curSpeed_v3.magnitude- startSpeed.magnitude;
+		float speedGain =curSpeed_v3.magnitude- startSpeed.magnitude;
 		// This corrects drift from the ideal constant acceleration. If the speed gained trails
 		// acc*time by 1 m/s or more, friction grows 10%; if it leads, friction drops 20%. For
 		// example, with acc 5 m/s^2 after 2 s the target gain is 10 m/s.
-		if(Math.Abs(c - curTime*acc) >= errant)
+		if(Math.Abs(speedGain - curTime*acc) >= tolerance)
 		{			
-			if(c < curTime*acc) {
+			if(speedGain < curTime*acc) {
 				result *= 1.1f;
 			} else{
 				result *= 0.8f; 
@@ -300,7 +300,7 @@ public class C_carEngine
 	}
 
 	//滑动摩擦力
-	private Vector3 slidingReistcanseForce()
+	private Vector3 slidingResistanceForce()
 	{
 		Vector3 result = Vector3.zero;
 		bool isFly = engine.status.isFly;
@@ -339,12 +339,12 @@ public class C_carEngine
 		float acc = engine.attr.maxSpeed/3.6f/accTime;
 		bool bkFlag = engine.status.isBrake||engine.status.isHandBrake;
 		bool ntFlag = engine.status.isNitroACC || engine.status.isDriftExtroNitro;
-		Vector3 unityForce = unityReistcanseForce();
-		Vector3 airryForce = airReistcanseForce();
+		Vector3 unityForce = unityResistanceForce();
+		Vector3 airryForce = airResistanceForce();
 
 		float accStartTime = engine.status.accStartTime;
 		Vector3 accStartSpeed = engine.status.accStartSpeed;
-		float errant = 1.0f;
+		float tolerance = 1.0f;
 		C_carEngine.CarStatus.NitroGear gear = engine.status.nitroGear;
 		float nitroSpeed = getNitroSpeed(gear);
 		if(!bkFlag) {
@@ -369,12 +369,12 @@ public class C_carEngine
 			}
 
 			float passTime = Time.time - accStartTime;		
-			float c =curSpeed.magnitude- accStartSpeed.magnitude;
+			float speedGain =curSpeed.magnitude- accStartSpeed.magnitude;
 			// Same 1 m/s tolerance correction as the friction: boost by 10% when behind the ideal
 			// speed gain, cut by 10% when ahead.
-			if(Math.Abs(c - passTime*acc) >= errant)
+			if(Math.Abs(speedGain - passTime*acc) >= tolerance)
 			{			
-				if(c < passTime*acc) {
+				if(speedGain < passTime*acc) {
 					result *= 1.1f;
 				} else{
 					result *=0.9f; 
@@ -499,8 +499,8 @@ public class C_carEngine
 		float handBrakeFactor = engine.attr.handBrakeFactor;
 		float accTime = engine.attr.accTime;
 		float acc = engine.attr.maxSpeed/3.6f/accTime;
-		Vector3 unityForce = unityReistcanseForce();
-		Vector3 airryForce = airReistcanseForce();
+		Vector3 unityForce = unityResistanceForce();
+		Vector3 airryForce = airResistanceForce();
 		if(isHandBrake)
 		{	
 			result = -curForward * (mass*(-Physics.gravity.y)) * slidingFrictionFactor * handBrakeFactor;
@@ -537,8 +537,8 @@ public class C_carEngine
 		float carTyreGripFactor = engine.attr.carTyreGripFactor;
 		float accTime = engine.attr.accTime;
 		float acc = engine.attr.maxSpeed/3.6f/accTime;
-		Vector3 unityForce = unityReistcanseForce();
-		Vector3 airryForce = airReistcanseForce();
+		Vector3 unityForce = unityResistanceForce();
+		Vector3 airryForce = airResistanceForce();
 		// Same band rule as the handbrake: the force is nonzero only for z velocity between
 		// -12.857142 and 0, and it is zero while flying.
 		if(isBrake) {
